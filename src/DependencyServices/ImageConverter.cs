@@ -1,0 +1,14 @@
+using FWmobile.DependencyServices;
+using System.IO;
+
+namespace FWmobile.Droid.DependencyServices
+{
+    public class ImageConverter : IImageConverter
+    {
+        public Stream ConvertPngToJpeg(Stream stream)
+        {
+            // Hands back the same stream unchanged; no conversion happens.
+            return stream;
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using AndroidX.Core.Content;
+using FWmobile.DependencyServices;
+using Java.IO;
+using Plugin.CurrentActivity;
+using System;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+
+
+namespace FWmobile.Droid.DependencyServices
+{
+    /// <summary>
+    /// Files live in the app's private files directory.
+    /// </summary>
+    public class LocalStorage : ILocalStorage
+    {
+        public void DeleteFile(string fileName)
+        {
+            // Deleting a file that does not exist fails quietly; File.Delete only returns false.
+            using var file = GetFife(fileName);
+            file.Delete();
+        }
+
+        public bool FileExists(string fileName)
+        {
+            using var file = GetFife(fileName);
+            return file.Exists();
+        }
+
+        public void OpenFile(string fileName, string contentType)
+        {
+            using var file = GetFife(fileName);
+            // The authority must match the FileProvider declared in the manifest, i.e. package
+            // name plus ".fileprovider".
+            var uri = FileProvider.GetUriForFile(MainApplication.AppContext,
+                                                 $"{MainApplication.AppContext.PackageName}.fileprovider",
+                                                 file);
+
+            Android.Content.Intent chooserIntent = new Android.Content.Intent(Android.Content.Intent.ActionView);
+            chooserIntent.SetDataAndType(uri, contentType);
+            // Grants the chosen app read access to the content URI.
+            chooserIntent.SetFlags(Android.Content.ActivityFlags.GrantReadUriPermission);
+            Android.Content.Intent intentChosen = chooserIntent;
+
+            if ((int)Android.OS.Build.VERSION.SdkInt >= 19)
+            {
+                intentChosen = Android.Content.Intent.CreateChooser(chooserIntent, $"{fileName} öffnen");
+            }
+
+            CrossCurrentActivity.Current.Activity.StartActivity(intentChosen);
+        }
+
+        public async Task StoreFileAsync(Stream stream, long size, string fileName, IProgress<int>? progress, CancellationToken cancellationToken)
+        {
+            using var file = GetFife(fileName);
+
+            long readCounter = 0;
+            var startPosition = 0L;
+            var bytesLeft = size;
+
+            // Private mode overwrites any existing file with this name.
+            using (Stream fileStream = MainApplication.AppContext.OpenFileOutput(fileName, Android.Content.FileCreationMode.Private))
+            {
+                // Read file content
+                while (bytesLeft > 0)
+                {
+                    cancellationToken.ThrowIfCancellationRequested();
+                    byte[] buffer = new byte[262144];
+                    int bytesRead = await stream.ReadAsync(buffer, 0, 262144);
+                    if (bytesRead == 0)
+                    {
+                        break;
+                    }
+
+                    await fileStream.WriteAsync(buffer, 0, bytesRead);
+
+                    readCounter += bytesRead;
+                    bytesLeft -= bytesRead;
+                    startPosition += bytesRead;
+
+                    // Percent done; for example 524288 of 1048576 bytes reports 50. A size of 0
+                    // skips the loop.
+                    progress?.Report(System.Convert.ToInt32(readCounter * 100 / size));
+                }
+            }
+
+            progress?.Report(100);
+        }
+
+        private Java.IO.File GetFife(string fileName)
+        {
+            return new Java.IO.File(MainApplication.AppContext.FilesDir.AbsolutePath, fileName);
+        }
+    }
+}

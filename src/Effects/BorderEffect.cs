@@ -1,0 +1,33 @@
+using Android.Widget;
+using FWmobile.Effects;
+using Xamarin.Forms.Platform.Android;
+
+namespace FWmobile.Droid.Effects
+{
+    /// <summary>
+    /// Removes the EditText background when the element's border is turned off; other controls are
+    /// ignored.
+    /// </summary>
+    public class BorderEffect : PlatformEffect
+    {
+        protected override void OnAttached()
+        {
+            var androidEditText = Control as EditText;
+
+            if (androidEditText == null)
+            {
+                return;
+            }
+
+            // The background is cleared only above API 15.
+            if (!BorderEffectExtensions.GetDisplayBorder(Element) && (int)Android.OS.Build.VERSION.SdkInt > 15)
+            {
+                androidEditText.Background = null;
+            }
+        }
+
+        protected override void OnDetached()
+        {
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using Android.App;
+using Android.Content;
+using Android.Graphics;
+using AndroidX.Core.App;
+using Android.Media;
+using Android.OS;
+using Xamarin.Forms;
+using FWmobile.Push.PushTypes;
+
+namespace FWmobile.Droid.PushTypes
+{
+    public class AndroidPushUtils
+    {
+        public static void RunNotification(PushTypeFWNotificationBuilder pushTypeFwNotificationBuilder,
+            NotificationObject notificationObject)
+        {
+            var notificationManager = (NotificationManager) Android.App.Application.Context.GetSystemService(Context.NotificationService);
+            var notification = BuildNotification(pushTypeFwNotificationBuilder, notificationObject);
+
+
+            // Notification policy APIs exist only from API 23; without policy access granted, the
+            // interruption filter is left as it is.
+            if ((int) Build.VERSION.SdkInt >= 23)
+            {
+                if (notificationManager.IsNotificationPolicyAccessGranted)
+                {
+                    // Sets the interruption filter to All, which turns do-not-disturb off for the
+                    // whole device, not just this notification.
+                    notificationManager.SetInterruptionFilter(InterruptionFilter.All);
+                }
+            }
+
+            //WorkAround for bypass Do not disturb
+            if (pushTypeFwNotificationBuilder.CanBypassDnD)
+            {
+                // Volume changes can throw on some devices; any error is swallowed so the
+                // notification is still posted.
+                try
+                {
+                    HandleDndBypass();
+                }
+                catch (Exception)
+                {
+                }
+            }
+
+            // Assigning replaces every flag the builder set, leaving only AutoCancel.
+            notification.Flags = NotificationFlags.AutoCancel;
+
+            // Posting with the same id replaces an earlier notification that had that id.
+            notificationManager.Notify(pushTypeFwNotificationBuilder.PendingIntentId, notification);
+        }
+
+        private static Notification BuildNotification(PushTypeFWNotificationBuilder pushTypeFwNotificationBuilder,
+            NotificationObject notificationObject)
+        {
+            NotificationCompat.Builder builder = pushTypeFwNotificationBuilder.CreateBuilder();
+
+            if ((int) Build.VERSION.SdkInt >= 16)
+            {
+                var bigTextStyle = new NotificationCompat.BigTextStyle();
+                bigTextStyle.BigText(notificationObject.Message);
+
+                builder.SetStyle(bigTextStyle);
+            }
+
+            return builder.Build();
+        }
+
+        /// <summary>
+        /// Sets notification and ring volume to maximum, then restores the previous levels after 15
+        /// seconds.
+        /// </summary>
+        private static void HandleDndBypass()
+        {
+            var mobilemode = (AudioManager) Android.App.Application.Context.GetSystemService(Context.AudioService);
+
+            var previousVolumeNotification = mobilemode.GetStreamVolume(Stream.Notification);
+            var previousVolumeRing = mobilemode.GetStreamVolume(Stream.Ring);
+            mobilemode.SetStreamVolume(Stream.Notification, mobilemode.GetStreamMaxVolume(Stream.Notification), VolumeNotificationFlags.PlaySound);
+            mobilemode.SetStreamVolume(Stream.Ring, mobilemode.GetStreamMaxVolume(Stream.Ring), VolumeNotificationFlags.PlaySound);
+
+            // Returning false makes the timer fire only once.
+            Device.StartTimer(TimeSpan.FromSeconds(15), () =>
+            {
+                mobilemode.SetStreamVolume(Stream.Notification, previousVolumeNotification, VolumeNotificationFlags.PlaySound);
+                mobilemode.SetStreamVolume(Stream.Ring, previousVolumeRing, VolumeNotificationFlags.PlaySound);
+
+                return false;
+            });
+        }
+
+        /// <summary>
+        /// Uses a raw resource named by Sound; an empty or null Sound, or a parse error, gives the
+        /// default alarm sound.
+        /// </summary>
+        public static Android.Net.Uri CreateSoundUri(NotificationObject notificationObject)
+        {
+            if (string.IsNullOrEmpty(notificationObject.Sound))
+            {
+                return RingtoneManager.GetDefaultUri(RingtoneType.Alarm);
+            }
+
+            try
+            {
+                return Android.Net.Uri.Parse($"android.resource://{Android.App.Application.Context.PackageName}/raw/{notificationObject.Sound}");
+            }
+            catch
+            {
+                return RingtoneManager.GetDefaultUri(RingtoneType.Alarm);
+            }
+        }
+    }
+}
