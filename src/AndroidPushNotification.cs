@@ -1,6 +1,5 @@
 using Android.App;
 using Android.Content;
-using Android.Gms.Extensions;
 using Android.Media;
 using Android.Net;
 using Android.OS;

@@ -29,7 +29,6 @@ using Xamarin.Forms;
 using ZXing.Mobile;
 using ZXing.Net.Mobile.Android;
 using ZXing.Net.Mobile.Forms.Android;
-using PermissionStatus = Plugin.Permissions.Abstractions.PermissionStatus;
 
 namespace FWmobile.Droid
 {
@@ -69,6 +68,9 @@ namespace FWmobile.Droid
             ZXing.Net.Mobile.Forms.Android.Platform.Init();
 
             CrossNFC.Init(this);
+
+            // Copies the alert sounds to the Ringtones folder, so the user can pick them as channel sounds.
+            NotificationSounds.CopyAsync(this);
 
             // Hands this activity to the shared push listener so channel settings can be opened
             // with a live context.

@@ -4,7 +4,6 @@ using Firebase.Messaging;
 using FWmobile.Push;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json.Linq;
-using PCLStorage;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,6 +2,8 @@ using Android.Content;
 using FWmobile.Controls;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(CustomDatePicker), typeof(FWmobile.Droid.CustomRenderers.CustomDatePickerRenderer))]
+
 namespace FWmobile.Droid.CustomRenderers
 {
     /// <summary>

@@ -3,6 +3,8 @@ using Android.Content;
 using FWmobile.Controls;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(CustomEntry), typeof(FWmobile.Droid.CustomRenderers.CustomEntryRenderer))]
+
 namespace FWmobile.Droid.CustomRenderers
 {
     /// <summary>

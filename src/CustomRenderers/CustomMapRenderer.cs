@@ -19,6 +19,8 @@ using Xamarin.Forms.Platform.Android;
 using System.Collections.Specialized;
 using View = Android.Views.View;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(CustomMap), typeof(FWmobile.Droid.CustomRenderers.CustomMapRenderer))]
+
 namespace FWmobile.Droid.CustomRenderers
 {
     /// <summary>

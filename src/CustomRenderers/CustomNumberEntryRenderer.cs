@@ -4,6 +4,8 @@ using FWmobile.Droid.CustomRenderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(FWmobile.Controls.CustomNumberEntry), typeof(FWmobile.Droid.CustomRenderers.CustomNumberEntryRenderer))]
+
 namespace FWmobile.Droid.CustomRenderers
 {
     public class CustomNumberEntryRenderer : CustomEntryRenderer

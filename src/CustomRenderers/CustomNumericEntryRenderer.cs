@@ -2,6 +2,8 @@ using Android.Text;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(FWmobile.Controls.CustomNumericEntry), typeof(FWmobile.Droid.CustomRenderers.CustomNumericEntryRenderer))]
+
 namespace FWmobile.Droid.CustomRenderers
 {
     public class CustomNumericEntryRenderer : CustomEntryRenderer

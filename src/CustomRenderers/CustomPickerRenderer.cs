@@ -3,6 +3,8 @@ using Android.Content;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Picker), typeof(FWmobile.Droid.CustomRenderers.CustomPickerRenderer))]
+
 namespace FWmobile.Droid.CustomRenderers
 {
     /// <summary>

@@ -8,6 +8,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using ColorExtensions = Xamarin.Forms.Platform.Android.ColorExtensions;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(CustomSwitch), typeof(FWmobile.Droid.CustomRenderers.CustomSwitchRenderer))]
+
 namespace FWmobile.Droid.CustomRenderers
 {
     /// <summary>

@@ -6,6 +6,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Color = Xamarin.Forms.Color;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(TableView), typeof(FWmobile.Droid.CustomRenderers.CustomTableViewRenderer))]
+
 namespace FWmobile.Droid.CustomRenderers
 {
     /// <summary>

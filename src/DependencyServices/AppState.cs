@@ -1,5 +1,7 @@
 using FWmobile.DependencyServices;
 
+[assembly: Xamarin.Forms.Dependency(typeof(FWmobile.Droid.DependencyServices.AppState))]
+
 namespace FWmobile.Droid.DependencyServices
 {
     /// <summary>

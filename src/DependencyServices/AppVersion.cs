@@ -1,6 +1,8 @@
 using FWmobile.DependencyServices;
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(FWmobile.Droid.DependencyServices.AppVersion))]
+
 namespace FWmobile.Droid.DependencyServices
 {
     /// <summary>

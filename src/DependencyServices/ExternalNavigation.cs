@@ -9,6 +9,8 @@ using Plugin.ExternalMaps.Abstractions;
 using System;
 using System.Globalization;
 
+[assembly: Xamarin.Forms.Dependency(typeof(FWmobile.Droid.DependencyServices.ExternalNavigation))]
+
 namespace FWmobile.Droid.DependencyServices
 {
     public class ExternalNavigation : IExternalNavigation

@@ -1,6 +1,8 @@
 using FWmobile.DependencyServices;
 using System.IO;
 
+[assembly: Xamarin.Forms.Dependency(typeof(FWmobile.Droid.DependencyServices.ImageConverter))]
+
 namespace FWmobile.Droid.DependencyServices
 {
     public class ImageConverter : IImageConverter

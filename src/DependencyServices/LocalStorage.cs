@@ -7,6 +7,8 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(FWmobile.Droid.DependencyServices.LocalStorage))]
+
 
 namespace FWmobile.Droid.DependencyServices
 {

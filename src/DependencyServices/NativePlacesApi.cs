@@ -7,6 +7,8 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(FWmobile.Droid.DependencyServices.NativePlacesApi))]
+
 namespace FWmobile.Droid.DependencyServices
 {
     /// <summary>

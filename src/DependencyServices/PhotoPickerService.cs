@@ -3,6 +3,8 @@ using Android.Content;
 using FWmobile.Helper;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(FWmobile.Droid.DependencyServices.PhotoPickerService))]
+
 namespace FWmobile.Droid.DependencyServices
 {
     /// <summary>

@@ -2,6 +2,9 @@ using Android.Widget;
 using FWmobile.Effects;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ResolutionGroupName("FWmobile")]
+[assembly: Xamarin.Forms.ExportEffect(typeof(FWmobile.Droid.Effects.BorderEffect), "BorderEffect")]
+
 namespace FWmobile.Droid.Effects
 {
     /// <summary>
