@@ -124,7 +124,9 @@ namespace Android.StandIn
 
         public void OperationCompleted() => Interlocked.Decrement(ref _busy);
 
-        /// <summary>Waits until the main thread has nothing to do and no handler is still awaiting.</summary>
+        /// <summary>
+        /// Waits until the main thread has nothing to do, no handler is still awaiting and no work waits for the thread pool.
+        /// </summary>
         public void WaitIdle(int timeoutMs = 15000)
         {
             var quietSince = DateTime.UtcNow;
@@ -136,7 +138,7 @@ namespace Android.StandIn
                     throw new TimeoutException("the device did not become idle");
                 }
                 Thread.Sleep(10);
-                if (Volatile.Read(ref _busy) != 0)
+                if (Volatile.Read(ref _busy) != 0 || ThreadPool.PendingWorkItemCount != 0)
                 {
                     quietSince = DateTime.UtcNow;
                 }
