@@ -17,6 +17,12 @@ using Xamarin.Forms.Internals;
 using AContext = Android.Content.Context;
 using AView = Android.Views.View;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Entry), typeof(Xamarin.Forms.Platform.Android.EntryRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.DatePicker), typeof(Xamarin.Forms.Platform.Android.DatePickerRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Picker), typeof(Xamarin.Forms.Platform.Android.PickerRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Switch), typeof(Xamarin.Forms.Platform.Android.SwitchRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.TableView), typeof(Xamarin.Forms.Platform.Android.TableViewRenderer))]
+
 namespace Xamarin.Forms
 {
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
@@ -201,9 +207,8 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (effect is PlatformEffect platformEffect)
             {
-                var type = typeof(PlatformEffect<global::Android.Views.ViewGroup, AView>);
-                type.GetMethod("SetContainer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(platformEffect, new object[] { this });
-                type.GetMethod("SetControl", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(platformEffect, new object[] { NativeView });
+                platformEffect.SetContainer(this);
+                platformEffect.SetControl(NativeView);
             }
         }
 
