@@ -61,7 +61,6 @@ namespace Android.Content
     {
         GrantReadUriPermission = 0x1,
         SingleTop = 0x20000000,
-        NewTask = 0x10000000,
         ClearTop = 0x4000000,
     }
 

@@ -82,7 +82,6 @@ namespace Android.Media
     public enum Stream
     {
         Ring = 2,
-        Alarm = 4,
         Notification = 5,
     }
 

@@ -201,26 +201,24 @@ namespace Android.Gms.Location.Places
 
     public interface IPlace
     {
-        string Name { get; }
         LatLng LatLng { get; }
     }
 
-    public class AutocompletePredictionBuffer : Java.Lang.Object, IEnumerable<IAutocompletePrediction>
+    public class DataBuffer<T> : Java.Lang.Object, IEnumerable<T>
     {
-        internal List<IAutocompletePrediction> Items { get; } = new List<IAutocompletePrediction>();
+        internal List<T> Items { get; } = new List<T>();
 
-        public IEnumerator<IAutocompletePrediction> GetEnumerator() => Items.GetEnumerator();
+        public IEnumerator<T> GetEnumerator() => Items.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class PlaceBuffer : Java.Lang.Object, IEnumerable<IPlace>
+    public class AutocompletePredictionBuffer : DataBuffer<IAutocompletePrediction>
     {
-        internal List<IPlace> Items { get; } = new List<IPlace>();
+    }
 
-        public IEnumerator<IPlace> GetEnumerator() => Items.GetEnumerator();
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    public class PlaceBuffer : DataBuffer<IPlace>
+    {
     }
 
     public static class PlacesClass
