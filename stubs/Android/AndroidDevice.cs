@@ -120,10 +120,6 @@ namespace Android.StandIn
             _queue.Add(action);
         }
 
-        public void OperationStarted() => Interlocked.Increment(ref _busy);
-
-        public void OperationCompleted() => Interlocked.Decrement(ref _busy);
-
         /// <summary>
         /// Waits until the main thread has nothing to do, no handler is still awaiting and no work waits for the thread pool.
         /// </summary>
@@ -217,8 +213,6 @@ namespace Android.StandIn
             return XElement.Load(Path.Combine(BaseDir, "Resources", "values", "strings.xml"))
                 .Elements("string").Single(e => (string)e.Attribute("name") == name).Value;
         }
-
-        public Type ActivityType(string name) => AppAssembly.GetTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.Name == name);
 
         public Intent LaunchIntent() => new Intent(Intent.ActionMain)
         {
@@ -395,9 +389,9 @@ namespace Android.StandIn
 
             public override void Post(SendOrPostCallback d, object state) => _device.Post(() => d(state));
 
-            public override void OperationStarted() => _device.OperationStarted();
+            public override void OperationStarted() => Interlocked.Increment(ref _device._busy);
 
-            public override void OperationCompleted() => _device.OperationCompleted();
+            public override void OperationCompleted() => Interlocked.Decrement(ref _device._busy);
         }
     }
 }
