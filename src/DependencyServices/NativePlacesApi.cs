@@ -31,7 +31,7 @@ namespace FWmobile.Droid.DependencyServices
 
             // Half the side of the box around the centre, in meters.
             var radius = bounds.Radius.Meters; // Search Radius in meters
-            var lat = bounds.LatitudeDegrees;
+            var lat = bounds.Center.Latitude * System.Math.PI / 180;
 
             //Set base coordinates                   
             double lat_temp = 110.574235;

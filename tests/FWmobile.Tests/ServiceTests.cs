@@ -90,12 +90,13 @@ namespace FWmobile.Tests
         {
             Device.Places.Add(("p1", "Feuerwache Nord", new LatLng(49.01, 8.40)));
             Device.Places.Add(("p2", "Feuerwache Süd", new LatLng(48.50, 8.40)));
+            Device.Places.Add(("p3", "Feuerwache Ost", new LatLng(49.0, 8.46)));
             var places = Service<INativePlacesApi>();
             var span = MapSpan.FromCenterAndRadius(new Position(49.0, 8.4), Distance.FromMeters(5000));
 
             var results = (await places.GetPredictions("feuerwache", span, CancellationToken.None)).ToList();
             Assert.True(MainApplication.GoogleApiClient.IsConnected);
-            Assert.Equal(new[] { ("Feuerwache Nord", "p1") }, results.Select(r => (r.Description, r.PlaceId)));
+            Assert.Equal(new[] { ("Feuerwache Nord", "p1"), ("Feuerwache Ost", "p3") }, results.Select(r => (r.Description, r.PlaceId)));
             Assert.Empty(await places.GetPredictions("feuerwache", span, new CancellationToken(true)));
 
             var details = await places.GetDetails("p2");
