@@ -16,8 +16,8 @@ namespace FWmobile.Droid
     public class AlarmFeedbackBroadcastReceiver : BroadcastReceiver
     {
         /// <summary>
-        /// async void: the receiver may be finished before the request completes, and exceptions
-        /// are not caught here.
+        /// Keeps the broadcast going until the request completes. When it fails, the notification
+        /// stays, so its buttons can be pressed again.
         /// </summary>
         public async override void OnReceive(Context context, Intent intent)
         {
@@ -27,13 +27,24 @@ namespace FWmobile.Droid
 		        var alarmDataId = intent.GetIntExtra("data", -1);
 		        var alarmFeedbackStatus = intent.GetIntExtra("feedback", -1);
                 var intentId = intent.GetIntExtra("notificationIntentId", -1);
+                var pendingResult = GoAsync();
 
-                await FwMobileApiUtil.FwMobileApiv2Instance.SendAlarmFeedback(Convert.ToInt32(alarmDataId), (FwAlarmFeedbackStatus)alarmFeedbackStatus);
+                try
+                {
+                    await FwMobileApiUtil.FwMobileApiv2Instance.SendAlarmFeedback(Convert.ToInt32(alarmDataId), (FwAlarmFeedbackStatus)alarmFeedbackStatus);
 
-                // Dismiss Notification
-                if (intentId != -1) {
-                    NotificationManager notificationManager = (NotificationManager)context.GetSystemService(Context.NotificationService);
-			        notificationManager?.Cancel(intentId);
+                    // Dismiss Notification
+                    if (intentId != -1) {
+                        NotificationManager notificationManager = (NotificationManager)context.GetSystemService(Context.NotificationService);
+			            notificationManager?.Cancel(intentId);
+                    }
+                }
+                catch (System.Exception)
+                {
+                }
+                finally
+                {
+                    pendingResult.Finish();
                 }
 	        }
         }

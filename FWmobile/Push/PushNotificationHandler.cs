@@ -33,9 +33,18 @@ namespace FWmobile.Push
         public static IAppState CrossAppState { get; set; }
         public static IAndroidNotificationChannelSettings AndroidNotificationChannelSettings { get; set; }
 
+        /// <summary>
+        /// When the server can't be reached, the token is sent again at the next start.
+        /// </summary>
         public async void OnRegistered(string token, PushContextDeviceType deviceType)
         {
-            await FwMobileApiUtil.AuthenticationMobileApiV3Instance.RegisterPushToken(token, deviceType);
+            try
+            {
+                await FwMobileApiUtil.AuthenticationMobileApiV3Instance.RegisterPushToken(token, deviceType);
+            }
+            catch (System.Exception)
+            {
+            }
         }
     }
 

@@ -17,6 +17,7 @@ using Xamarin.Forms.Maps;
 using Xamarin.Forms.Maps.Android;
 using Xamarin.Forms.Platform.Android;
 using System.Collections.Specialized;
+using System.Collections.ObjectModel;
 using View = Android.Views.View;
 
 [assembly: Xamarin.Forms.ExportRenderer(typeof(CustomMap), typeof(FWmobile.Droid.CustomRenderers.CustomMapRenderer))]
@@ -37,14 +38,13 @@ namespace FWmobile.Droid.CustomRenderers
         /// </summary>
         private readonly Dictionary<CustomMapPin, Marker> _markers = new Dictionary<CustomMapPin, Marker>();
         /// <summary>
-        /// ItemPropertyChanged is attached only while this is true, so later full rebuilds do not
-        /// attach it a second time to the same pins.
+        /// The Items collection whose changes this renderer follows.
         /// </summary>
-        private bool _firstUpdate = true;
+        private ObservableCollection<CustomMapPin> _items;
         private bool _onMapReadyPerformed;
         /// <summary>
-        /// The marker whose info window is open. Long-click and drag end move the pin that belongs
-        /// to this marker.
+        /// The marker whose info window is open. Long-click moves the pin that belongs to this
+        /// marker.
         /// </summary>
         private Marker _selectedMarker;
         /// <summary>
@@ -91,7 +91,12 @@ namespace FWmobile.Droid.CustomRenderers
                 MainApplication.GoogleApiClient.Connect();
             }
 
-            var location = LocationServices.FusedLocationApi.GetLastLocation(MainApplication.GoogleApiClient);
+            // Connecting completes later; until then, and while no location is known, the camera
+            // stays where it is.
+            var location = MainApplication.GoogleApiClient.IsConnected ? LocationServices.FusedLocationApi.GetLastLocation(MainApplication.GoogleApiClient) : null;
+            if (location == null)
+                return;
+
             var camera = CameraUpdateFactory.NewLatLngZoom(new LatLng(location.Latitude, location.Longitude),17);
             _map?.MoveCamera(camera);
         }
@@ -175,6 +180,11 @@ namespace FWmobile.Droid.CustomRenderers
                     }
                 }
 
+                if (_items != null)
+                {
+                    _items.CollectionChanged -= OnCollectionChanged;
+                }
+                _items = FormsMap.Items;
                 if (FormsMap.Items != null)
                 {
                     FormsMap.Items.CollectionChanged += OnCollectionChanged;
@@ -187,9 +197,15 @@ namespace FWmobile.Droid.CustomRenderers
         {
             base.OnElementPropertyChanged(sender, e);
 
-            // A replaced Items collection gets a subscription and a full marker rebuild.
+            // A replaced Items collection takes the old one's subscription and gets a full marker
+            // rebuild.
             if (e.PropertyName == CustomMap.ItemsProperty.PropertyName)
             {
+                if (_items != null)
+                {
+                    _items.CollectionChanged -= OnCollectionChanged;
+                }
+                _items = FormsMap.Items;
                 if (FormsMap.Items != null)
                 {
                     FormsMap.Items.CollectionChanged += OnCollectionChanged;
@@ -215,17 +231,19 @@ namespace FWmobile.Droid.CustomRenderers
                     }
                 }
             }
-            else if (e.PropertyName == CustomMap.IsPositioningModeProperty.PropertyName)
+            else if (e.PropertyName == CustomMap.IsPositioningModeProperty.PropertyName && _map != null)
             {
                 // Swaps the handler sets so only one mode's gestures are active. Only the selected
-                // marker's draggability changes here.
+                // marker's draggability changes here. Before the map is ready, OnMapReady attaches
+                // the handlers of the mode it finds.
                 if (FormsMap.IsPositioningMode)
                 {
                     _map.MarkerClick -= MarkerClick;
                     _map.MapClick -= MapClick;
                     _map.MapLongClick += MapLongClick;
                     _map.MarkerDragEnd += MarkerDragEnd;
-                    _selectedMarker.Draggable = true;
+                    if (_selectedMarker != null)
+                        _selectedMarker.Draggable = true;
                 }
                 else
                 {
@@ -233,7 +251,8 @@ namespace FWmobile.Droid.CustomRenderers
                     _map.MarkerDragEnd -= MarkerDragEnd;
                     _map.MarkerClick += MarkerClick;
                     _map.MapClick += MapClick;
-                    _selectedMarker.Draggable = false;
+                    if (_selectedMarker != null)
+                        _selectedMarker.Draggable = false;
                 }
             }
         }
@@ -305,12 +324,12 @@ namespace FWmobile.Droid.CustomRenderers
                 return;
 
             var sourceHandler = new FileImageSourceHandler();
-            foreach (var item in map.Items)
+            // A copy, because items may be added while icons load.
+            foreach (var item in map.Items.ToList())
             {
                 await AddPin(item, sourceHandler);
             }
 
-            _firstUpdate = false;
             OnItemsReady();
         }
 
@@ -358,9 +377,14 @@ namespace FWmobile.Droid.CustomRenderers
             // Draggability follows the mode at the moment the marker is created.
             markerWithIcon.Draggable(FormsMap.IsPositioningMode);
 
-            // databinding will update the marker
-            if(_firstUpdate)
-                item.PropertyChanged += ItemPropertyChanged;
+            // databinding will update the marker; detaching first keeps one handler per pin over
+            // rebuilds
+            item.PropertyChanged -= ItemPropertyChanged;
+            item.PropertyChanged += ItemPropertyChanged;
+
+            // An overlapping rebuild or add may have placed this pin while the icon loaded.
+            if (_markers.ContainsKey(item))
+                return;
 
             _markers.Add(item, _map.AddMarker(markerWithIcon));            
         }
@@ -376,8 +400,8 @@ namespace FWmobile.Droid.CustomRenderers
             if (item == null || _markers == null)
                 return;
 
-            // The pin must already have a marker; the indexer throws otherwise.
-            var marker = _markers[item];
+            // A pin without a marker, e.g. one removed from Items, has nothing to update.
+            _markers.TryGetValue(item, out var marker);
 
             // this happens while the pin position still to be updated 
             if (marker == null)
@@ -451,9 +475,8 @@ namespace FWmobile.Droid.CustomRenderers
 
         private void MarkerDragEnd(object sender, GoogleMap.MarkerDragEndEventArgs e)
         {
-            // Finds the pin through the selected marker, while the new position comes from the
-            // dragged marker.
-            var pin = _markers?.SingleOrDefault(i => i.Value.Equals(_selectedMarker)).Key;
+            // Moves the pin of the dragged marker.
+            var pin = _markers?.SingleOrDefault(i => i.Value.Equals(e.Marker)).Key;
             if (pin != null)
             {
                 pin.Position = new Position(e.Marker.Position.Latitude, e.Marker.Position.Longitude);
@@ -462,14 +485,14 @@ namespace FWmobile.Droid.CustomRenderers
         }
 
         /// <summary>
-        /// The pin must already have a marker; the indexer throws otherwise.
+        /// A pin without a marker leaves the selection as it is.
         /// </summary>
         private void SetSelectedItem(CustomMapPin pin)
         {
             if (_map == null || _markers == null)
                 return;
 
-            var marker = _markers[pin];
+            _markers.TryGetValue(pin, out var marker);
 
             // this happens while the pin position still to be updated 
             if (marker == null)

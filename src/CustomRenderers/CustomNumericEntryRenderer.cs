@@ -21,7 +21,7 @@ namespace FWmobile.Droid.CustomRenderers
             // InputType sets a plain-text key listener. SetRawInputType then changes only the
             // flags passed to the keyboard, not the filtering.
             Control.InputType = InputTypes.ClassText;
-            Control.SetRawInputType(InputTypes.NumberFlagDecimal);
+            Control.SetRawInputType(InputTypes.ClassNumber | InputTypes.NumberFlagDecimal);
         }
     }
 }

@@ -43,6 +43,17 @@ namespace FWmobile.Droid.CustomRenderers
         }
 
         /// <summary>
+        /// The element may outlive this renderer, so it stops driving the control here.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Element != null)
+                Element.PropertyChanged -= PropertyChanged;
+
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
         /// Re-evaluates whenever the list source or the enabled flag changes.
         /// </summary>
         private void PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

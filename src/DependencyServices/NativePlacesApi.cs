@@ -99,7 +99,8 @@ namespace FWmobile.Droid.DependencyServices
                 Connect();
             }
 
-            var placeDetails = await PlacesClass.GeoDataApi.GetPlaceByIdAsync(MainApplication.GoogleApiClient, id);
+            // The place buffer is released when this method returns.
+            using var placeDetails = await PlacesClass.GeoDataApi.GetPlaceByIdAsync(MainApplication.GoogleApiClient, id);
 
             // A null or empty result gives null.
             if (placeDetails == null)

@@ -23,11 +23,17 @@ namespace FWmobile.Droid.PushTypes
             // interruption filter is left as it is.
             if ((int) Build.VERSION.SdkInt >= 23)
             {
-                if (notificationManager.IsNotificationPolicyAccessGranted)
+                if (pushTypeFwNotificationBuilder.CanBypassDnD && notificationManager.IsNotificationPolicyAccessGranted)
                 {
                     // Sets the interruption filter to All, which turns do-not-disturb off for the
-                    // whole device, not just this notification.
+                    // whole device, and restores the previous filter with the volumes.
+                    var previousFilter = notificationManager.CurrentInterruptionFilter;
                     notificationManager.SetInterruptionFilter(InterruptionFilter.All);
+                    Device.StartTimer(TimeSpan.FromSeconds(15), () =>
+                    {
+                        notificationManager.SetInterruptionFilter(previousFilter);
+                        return false;
+                    });
                 }
             }
 
@@ -78,9 +84,8 @@ namespace FWmobile.Droid.PushTypes
 
             var previousVolumeNotification = mobilemode.GetStreamVolume(Stream.Notification);
             var previousVolumeRing = mobilemode.GetStreamVolume(Stream.Ring);
-            mobilemode.SetStreamVolume(Stream.Notification, mobilemode.GetStreamMaxVolume(Stream.Notification), VolumeNotificationFlags.PlaySound);
-            mobilemode.SetStreamVolume(Stream.Ring, mobilemode.GetStreamMaxVolume(Stream.Ring), VolumeNotificationFlags.PlaySound);
 
+            // Started first, so the volumes are restored even when raising one of them throws.
             // Returning false makes the timer fire only once.
             Device.StartTimer(TimeSpan.FromSeconds(15), () =>
             {
@@ -89,6 +94,9 @@ namespace FWmobile.Droid.PushTypes
 
                 return false;
             });
+
+            mobilemode.SetStreamVolume(Stream.Notification, mobilemode.GetStreamMaxVolume(Stream.Notification), VolumeNotificationFlags.PlaySound);
+            mobilemode.SetStreamVolume(Stream.Ring, mobilemode.GetStreamMaxVolume(Stream.Ring), VolumeNotificationFlags.PlaySound);
         }
 
         /// <summary>

@@ -239,6 +239,8 @@ namespace Android.App
 
         public bool IsNotificationPolicyAccessGranted => Device.NotificationPolicyAccess;
 
+        public InterruptionFilter CurrentInterruptionFilter => Device.InterruptionFilter;
+
         public void CreateNotificationChannel(NotificationChannel channel)
         {
             if (!Device.Channels.ContainsKey(channel.Id))

@@ -167,6 +167,16 @@ namespace Android.Content
     public abstract class BroadcastReceiver : Java.Lang.Object
     {
         public abstract void OnReceive(Context context, Intent intent);
+
+        /// <summary>The device keeps no process to end, so a broadcast needs nothing to stay alive.</summary>
+        public PendingResult GoAsync() => new PendingResult();
+
+        public class PendingResult : Java.Lang.Object
+        {
+            public void Finish()
+            {
+            }
+        }
     }
 
     public class ContentValues : Java.Lang.Object

@@ -338,8 +338,12 @@ namespace Xamarin.Forms.Platform.Android
 
     public class FileImageSourceHandler
     {
-        public Task<global::Android.Graphics.Bitmap> LoadImageAsync(ImageSource imagesource, AContext context, CancellationToken cancelationToken = default) =>
-            Task.FromResult(imagesource is FileImageSource file ? new global::Android.Graphics.Bitmap(file.File) : null);
+        /// <summary>Finishes later, as reading and decoding a file does on a device.</summary>
+        public async Task<global::Android.Graphics.Bitmap> LoadImageAsync(ImageSource imagesource, AContext context, CancellationToken cancelationToken = default)
+        {
+            await Task.Yield();
+            return imagesource is FileImageSource file ? new global::Android.Graphics.Bitmap(file.File) : null;
+        }
     }
 }
 

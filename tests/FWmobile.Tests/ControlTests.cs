@@ -41,7 +41,7 @@ namespace FWmobile.Tests
 
             var numeric = Render<CustomNumericEntryRenderer>(new CustomNumericEntry()).Control;
             Assert.Equal(InputTypes.ClassText, numeric.InputType);
-            Assert.Equal(InputTypes.NumberFlagDecimal, numeric.RawInputType);
+            Assert.Equal(InputTypes.ClassNumber | InputTypes.NumberFlagDecimal, numeric.RawInputType);
         }
 
         [Fact]

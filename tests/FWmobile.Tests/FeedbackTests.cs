@@ -1,5 +1,6 @@
 using System.Linq;
 using Android.Content;
+using FWmobile.Helper;
 using Xunit;
 
 namespace FWmobile.Tests
@@ -34,6 +35,16 @@ namespace FWmobile.Tests
             Device.SendBroadcast(new Intent("fwmobile.droid.alarmfeedback").PutExtra("data", 200).PutExtra("feedback", 10));
             Device.WaitIdle();
             Assert.Contains((200, 10), Portal.Feedback);
+            Assert.True(Device.Notifications.ContainsKey(id));
+        }
+
+        [Fact]
+        public void UnreachableServerLeavesNotification()
+        {
+            var id = PostAlarm(300);
+            FwSettings.ServerUrl = "http://127.0.0.1:1";
+            Device.Press(id, 1);
+            Device.WaitIdle();
             Assert.True(Device.Notifications.ContainsKey(id));
         }
     }

@@ -8,6 +8,7 @@ using FWmobile.Controls;
 using FWmobile.Droid.CustomRenderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace FWmobile.Tests
@@ -43,10 +44,14 @@ namespace FWmobile.Tests
             Assert.Equal(new[] { "default", "default hue 0", "bitmap hydrant.png" }, _googleMap.Markers.Select(m => m.Icon.Description));
             Assert.Equal(new[] { "ready" }, _events);
 
-            Run(() => _map.Items.Add(new CustomMapPin { Title = "Neu", Position = new Position(48.0, 8.0) }));
+            var added = new CustomMapPin { Title = "Neu", Position = new Position(48.0, 8.0) };
+            Run(() => _map.Items.Add(added));
             Assert.Equal(4, _googleMap.Markers.Count);
+            Run(() => added.Title = "Neu 2");
+            Assert.Equal("Neu 2", MarkerOf(added).Title);
             Run(() => _map.Items.RemoveAt(3));
             Assert.Equal(3, _googleMap.Markers.Count);
+            Run(() => added.Title = "Alt");
             Assert.Equal(new[] { "ready", "ready" }, _events);
 
             Run(() =>
@@ -63,6 +68,15 @@ namespace FWmobile.Tests
             Assert.Equal("default hue 240", MarkerOf(_colored).Icon.Description);
             Assert.StartsWith("default hue", MarkerOf(_icon).Icon.Description);
             Assert.Equal(8.7, MarkerOf(_icon).Position.Longitude);
+
+            // Pins arrive while a rebuild waits for an icon.
+            Run(() =>
+            {
+                _map.Items.Add(new CustomMapPin { Title = "Wache 2", Icon = "wache.png", Position = new Position(47.0, 8.0) });
+                _map.Items.RemoveAt(0);
+                _map.Items.Add(added);
+            });
+            Assert.Equal(new[] { "LF", "Hydrant", "Alt", "Wache 2" }, _googleMap.Markers.Select(m => m.Title));
         }
 
         [Fact]
@@ -79,6 +93,8 @@ namespace FWmobile.Tests
         public void ModesReportClicksOrMoveSelectedPin()
         {
             RenderMap();
+            _map.IsPositioningMode = true;
+            _map.IsPositioningMode = false;
             _googleMap.Click(new LatLng(1, 2));
             _googleMap.ClickMarker(MarkerOf(_plain));
             _googleMap.LongClick(new LatLng(3, 4));
@@ -103,6 +119,22 @@ namespace FWmobile.Tests
         }
 
         [Fact]
+        public void PositioningModeBeforeMapIsReadyMovesDraggedPin()
+        {
+            _map.Items = new ObservableCollection<CustomMapPin> { _plain, _colored };
+            Run(() =>
+            {
+                Platform.CreateRendererWithContext(new ContentPage { Content = _map }, Device.Top);
+                _map.IsPositioningMode = true;
+            });
+            _googleMap = ((CustomMapRenderer)Platform.GetRenderer(_map)).Control.Map;
+            _map.SelectedItem = _plain;
+            _googleMap.DragMarker(MarkerOf(_colored), new LatLng(5, 6));
+            Assert.Equal(new Position(5, 6), _colored.Position);
+            Assert.Equal(new Position(49.0, 8.4), _plain.Position);
+        }
+
+        [Fact]
         public void MapFunctionsMoveCamera()
         {
             RenderMap();
@@ -114,6 +146,8 @@ namespace FWmobile.Tests
             _googleMap.ReportLocation(new Android.Locations.Location { Latitude = 48.5, Longitude = 8.2 });
             Assert.Equal(new Position(48.5, 8.2), functions.GetUserLocation());
 
+            functions.MoveCameraToUserLocation();
+            Assert.Equal(new Position(50, 9), functions.GetMapCenter());
             Device.Location = new Android.Locations.Location { Latitude = 48.0, Longitude = 7.9 };
             functions.MoveCameraToUserLocation();
             Assert.Equal((48.0, 7.9, 17f), (_googleMap.CameraPosition.Target.Latitude, _googleMap.CameraPosition.Target.Longitude, _googleMap.CameraPosition.Zoom));

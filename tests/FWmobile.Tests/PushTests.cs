@@ -29,7 +29,9 @@ namespace FWmobile.Tests
         [Fact]
         public void BackgroundAlarmPostsNotificationWithButtons()
         {
+            Device.NotificationPolicyAccess = true;
             var notification = PushInBackground(Alarm);
+            Assert.Equal(InterruptionFilter.Priority, Device.InterruptionFilter);
             Assert.Equal("fwalarm", notification.ChannelId);
             Assert.Equal("Alarm", notification.Title);
             Assert.Equal("Brand", notification.BigText);
@@ -66,6 +68,7 @@ namespace FWmobile.Tests
             Device.WaitIdle();
             Assert.Equal(3, Device.Volumes[Stream.Notification]);
             Assert.Equal(4, Device.Volumes[Stream.Ring]);
+            Assert.Equal(InterruptionFilter.Priority, Device.InterruptionFilter);
         }
 
         [Fact]

@@ -43,6 +43,10 @@ namespace FWmobile.Tests
             Device.WaitIdle();
             Assert.NotEqual(first, Device.Token);
             Assert.Equal(Device.Token, Portal.PushTokens[FwSettings.DeviceID]);
+
+            FwSettings.ServerUrl = "http://127.0.0.1:1";
+            Device.NewToken();
+            Device.WaitIdle();
         }
 
         [Fact]
