@@ -56,9 +56,8 @@ namespace FWmobile.Droid
 
             // This has to run before any shared code uses CrossPushNotification.
             PushNotificationHandler.CrossPushNotification = new AndroidPushNotification();
-            // The flag is set from API level O (Android 8), the level at which channels exist,
-            // despite the name.
-            PushNotificationHandler.IsAndroid7OrHigher = Build.VERSION.SdkInt >= BuildVersionCodes.O;
+            // The flag is set from API level O (Android 8), the level at which channels exist.
+            PushNotificationHandler.IsAndroid8OrHigher = Build.VERSION.SdkInt >= BuildVersionCodes.O;
             // Channels exist only from Android 8; before that, sound and priority are set on each
             // notification.
             if (Build.VERSION.SdkInt >= BuildVersionCodes.O)

@@ -16,8 +16,8 @@ namespace FWmobile.Droid
     [Application]
     public class MainApplication : Application, Application.IActivityLifecycleCallbacks
     {
-        public MainApplication(IntPtr handle, JniHandleOwnership transer)
-          : base(handle, transer)
+        public MainApplication(IntPtr handle, JniHandleOwnership transfer)
+          : base(handle, transfer)
         {
         }
 

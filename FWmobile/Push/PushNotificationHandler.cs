@@ -20,7 +20,7 @@ namespace FWmobile.Push
     public static class PushNotificationHandler
     {
         public static IPushNotification CrossPushNotification { get; set; }
-        public static bool IsAndroid7OrHigher { get; set; }
+        public static bool IsAndroid8OrHigher { get; set; }
         public static CrossPushNotificationListener Listener { get; } = new CrossPushNotificationListener();
     }
 

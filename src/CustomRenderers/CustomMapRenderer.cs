@@ -513,18 +513,18 @@ namespace FWmobile.Droid.CustomRenderers
         private void InvokeOnMapReadyBaseClassHack(GoogleMap googleMap)
         {
             System.Reflection.MethodInfo methodInfo = null;
-            foreach (var methodInfo1 in typeof(MapRenderer).GetMethods(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly))
+            foreach (var candidate in typeof(MapRenderer).GetMethods(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly))
             {
-                if (methodInfo1.IsFinal && methodInfo1.IsPrivate)
+                if (candidate.IsFinal && candidate.IsPrivate)
                 {
-                    if (string.Equals(methodInfo1.Name, "OnMapReady", StringComparison.Ordinal))
+                    if (string.Equals(candidate.Name, "OnMapReady", StringComparison.Ordinal))
                     {
-                        methodInfo = methodInfo1;
+                        methodInfo = candidate;
                         break;
                     }
-                    if (methodInfo1.Name.EndsWith(".OnMapReady", StringComparison.Ordinal))
+                    if (candidate.Name.EndsWith(".OnMapReady", StringComparison.Ordinal))
                     {
-                        methodInfo = methodInfo1;
+                        methodInfo = candidate;
                         break;
                     }
                 }

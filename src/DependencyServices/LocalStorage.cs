@@ -20,34 +20,34 @@ namespace FWmobile.Droid.DependencyServices
         public void DeleteFile(string fileName)
         {
             // Deleting a file that does not exist fails quietly; File.Delete only returns false.
-            using var file = GetFife(fileName);
+            using var file = GetFile(fileName);
             file.Delete();
         }
 
         public bool FileExists(string fileName)
         {
-            using var file = GetFife(fileName);
+            using var file = GetFile(fileName);
             return file.Exists();
         }
 
         public void OpenFile(string fileName, string contentType)
         {
-            using var file = GetFife(fileName);
+            using var file = GetFile(fileName);
             // The authority must match the FileProvider declared in the manifest, i.e. package
             // name plus ".fileprovider".
             var uri = FileProvider.GetUriForFile(MainApplication.AppContext,
                                                  $"{MainApplication.AppContext.PackageName}.fileprovider",
                                                  file);
 
-            Android.Content.Intent chooserIntent = new Android.Content.Intent(Android.Content.Intent.ActionView);
-            chooserIntent.SetDataAndType(uri, contentType);
+            Android.Content.Intent viewIntent = new Android.Content.Intent(Android.Content.Intent.ActionView);
+            viewIntent.SetDataAndType(uri, contentType);
             // Grants the chosen app read access to the content URI.
-            chooserIntent.SetFlags(Android.Content.ActivityFlags.GrantReadUriPermission);
-            Android.Content.Intent intentChosen = chooserIntent;
+            viewIntent.SetFlags(Android.Content.ActivityFlags.GrantReadUriPermission);
+            Android.Content.Intent intentChosen = viewIntent;
 
             if ((int)Android.OS.Build.VERSION.SdkInt >= 19)
             {
-                intentChosen = Android.Content.Intent.CreateChooser(chooserIntent, $"{fileName} öffnen");
+                intentChosen = Android.Content.Intent.CreateChooser(viewIntent, $"{fileName} öffnen");
             }
 
             CrossCurrentActivity.Current.Activity.StartActivity(intentChosen);
@@ -55,7 +55,7 @@ namespace FWmobile.Droid.DependencyServices
 
         public async Task StoreFileAsync(Stream stream, long size, string fileName, IProgress<int>? progress, CancellationToken cancellationToken)
         {
-            using var file = GetFife(fileName);
+            using var file = GetFile(fileName);
 
             long readCounter = 0;
             var startPosition = 0L;
@@ -90,7 +90,7 @@ namespace FWmobile.Droid.DependencyServices
             progress?.Report(100);
         }
 
-        private Java.IO.File GetFife(string fileName)
+        private Java.IO.File GetFile(string fileName)
         {
             return new Java.IO.File(MainApplication.AppContext.FilesDir.AbsolutePath, fileName);
         }

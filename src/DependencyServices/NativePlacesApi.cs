@@ -34,12 +34,12 @@ namespace FWmobile.Droid.DependencyServices
             var lat = bounds.Center.Latitude * System.Math.PI / 180;
 
             //Set base coordinates                   
-            double lat_temp = 110.574235;
-            double lon_temp = 110.572833 * System.Math.Cos(lat);
+            double kmPerDegreeLatitude = 110.574235;
+            double kmPerDegreeLongitude = 110.572833 * System.Math.Cos(lat);
             // About 110.57 km per degree of latitude; for example 5000 m gives 5/110.574 ≈ 0.045
             // degrees.
-            var latJump = radius / 1000 / lat_temp;
-            var lonJump = radius / 1000 / lon_temp;
+            var latJump = radius / 1000 / kmPerDegreeLatitude;
+            var lonJump = radius / 1000 / kmPerDegreeLongitude;
 
             //calculate cordinates of box corners 
             var minLat = bounds.Center.Latitude - latJump;

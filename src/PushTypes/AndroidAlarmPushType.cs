@@ -37,15 +37,15 @@ namespace FWmobile.Droid.PushTypes
 
             // The launch intent carries the alarm data as JSON so the activity can handle the push
             // after it is opened from the notification.
-            var i = context.PackageManager.GetLaunchIntentForPackage(context.PackageName);
-            i.PutExtra("pushType", _isInfo ? 3 : 2);
-            i.PutExtra("fwdata", JsonConvert.SerializeObject(_alarmFwPushData));
-            i.AddFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
+            var launchIntent = context.PackageManager.GetLaunchIntentForPackage(context.PackageName);
+            launchIntent.PutExtra("pushType", _isInfo ? 3 : 2);
+            launchIntent.PutExtra("fwdata", JsonConvert.SerializeObject(_alarmFwPushData));
+            launchIntent.AddFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
 
             // Keeps the low 16 bits of the tick count, so the id is in 0..65535; it is both the
             // PendingIntent request code and the notification id.
             var notificationIntentId = (int)DateTime.Now.Ticks & 0xffff;
-            var resultPendingIntent = PendingIntent.GetActivity(context, notificationIntentId, i, PendingIntentFlags.Immutable);
+            var resultPendingIntent = PendingIntent.GetActivity(context, notificationIntentId, launchIntent, PendingIntentFlags.Immutable);
 
             AndroidPushUtils.RunNotification(new AlarmPushTypeFWNotificationBuilder(_notificationObject, _alarmFwPushData, resultPendingIntent, notificationIntentId, _isInfo), _notificationObject);
 

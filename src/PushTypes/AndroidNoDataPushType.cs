@@ -24,13 +24,13 @@ namespace FWmobile.Droid.PushTypes
         {
             var context = Application.Context;
 
-            var i = context.PackageManager.GetLaunchIntentForPackage(context.PackageName);
-            i.AddFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
+            var launchIntent = context.PackageManager.GetLaunchIntentForPackage(context.PackageName);
+            launchIntent.AddFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
 
             // Low 16 bits of the tick count, used as both the request code and the notification
             // id.
             var notificationIntentId = (int)DateTime.Now.Ticks & 0xffff;
-            var resultPendingIntent = PendingIntent.GetActivity(context, notificationIntentId, i, PendingIntentFlags.Immutable);
+            var resultPendingIntent = PendingIntent.GetActivity(context, notificationIntentId, launchIntent, PendingIntentFlags.Immutable);
 
 
             AndroidPushUtils.RunNotification(new NoDataPushTypeFWNotificationBuilder(_notificationObject, resultPendingIntent, notificationIntentId), _notificationObject);

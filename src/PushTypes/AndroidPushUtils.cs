@@ -80,23 +80,23 @@ namespace FWmobile.Droid.PushTypes
         /// </summary>
         private static void HandleDndBypass()
         {
-            var mobilemode = (AudioManager) Android.App.Application.Context.GetSystemService(Context.AudioService);
+            var audioManager = (AudioManager) Android.App.Application.Context.GetSystemService(Context.AudioService);
 
-            var previousVolumeNotification = mobilemode.GetStreamVolume(Stream.Notification);
-            var previousVolumeRing = mobilemode.GetStreamVolume(Stream.Ring);
+            var previousVolumeNotification = audioManager.GetStreamVolume(Stream.Notification);
+            var previousVolumeRing = audioManager.GetStreamVolume(Stream.Ring);
 
             // Started first, so the volumes are restored even when raising one of them throws.
             // Returning false makes the timer fire only once.
             Device.StartTimer(TimeSpan.FromSeconds(15), () =>
             {
-                mobilemode.SetStreamVolume(Stream.Notification, previousVolumeNotification, VolumeNotificationFlags.PlaySound);
-                mobilemode.SetStreamVolume(Stream.Ring, previousVolumeRing, VolumeNotificationFlags.PlaySound);
+                audioManager.SetStreamVolume(Stream.Notification, previousVolumeNotification, VolumeNotificationFlags.PlaySound);
+                audioManager.SetStreamVolume(Stream.Ring, previousVolumeRing, VolumeNotificationFlags.PlaySound);
 
                 return false;
             });
 
-            mobilemode.SetStreamVolume(Stream.Notification, mobilemode.GetStreamMaxVolume(Stream.Notification), VolumeNotificationFlags.PlaySound);
-            mobilemode.SetStreamVolume(Stream.Ring, mobilemode.GetStreamMaxVolume(Stream.Ring), VolumeNotificationFlags.PlaySound);
+            audioManager.SetStreamVolume(Stream.Notification, audioManager.GetStreamMaxVolume(Stream.Notification), VolumeNotificationFlags.PlaySound);
+            audioManager.SetStreamVolume(Stream.Ring, audioManager.GetStreamMaxVolume(Stream.Ring), VolumeNotificationFlags.PlaySound);
         }
 
         /// <summary>
