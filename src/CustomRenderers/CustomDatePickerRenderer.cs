@@ -27,7 +27,7 @@ namespace FWmobile.Droid.CustomRenderers
             if (customDatePicker != null)
             {
                 SetValue(customDatePicker);
-                if (!customDatePicker.DisplayBorder && (int)Android.OS.Build.VERSION.SdkInt > 15)
+                if (!customDatePicker.DisplayBorder && Android.OS.Build.VERSION.SdkInt > Android.OS.BuildVersionCodes.IceCreamSandwichMr1)
                 {
                     Control.Background = null;
                 }

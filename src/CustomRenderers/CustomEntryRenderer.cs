@@ -63,7 +63,7 @@ namespace FWmobile.Droid.CustomRenderers
         }
         private void SetBorder(CustomEntry entry)
         {
-            if (entry.BorderStyle == BorderStyle.None && (int)Android.OS.Build.VERSION.SdkInt > 15)
+            if (entry.BorderStyle == BorderStyle.None && Android.OS.Build.VERSION.SdkInt > Android.OS.BuildVersionCodes.IceCreamSandwichMr1)
             {
                 Control.Background = null;
             }

@@ -46,7 +46,7 @@ namespace FWmobile.Droid.CustomRenderers
                 // Not focusable, so a tap opens the dialog instead of a keyboard.
                 var editText = new EditText(Context) { Focusable = false, Clickable = true };
                 // SdkInt above 15 means API 16 or later.
-                if (!Element.DisplayBorder && (int)Build.VERSION.SdkInt > 15)
+                if (!Element.DisplayBorder && Build.VERSION.SdkInt > BuildVersionCodes.IceCreamSandwichMr1)
                 {
                     editText.Background = null;
                 }

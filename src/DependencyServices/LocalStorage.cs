@@ -45,7 +45,7 @@ namespace FWmobile.Droid.DependencyServices
             viewIntent.SetFlags(Android.Content.ActivityFlags.GrantReadUriPermission);
             Android.Content.Intent intentChosen = viewIntent;
 
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 19)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Kitkat)
             {
                 intentChosen = Android.Content.Intent.CreateChooser(viewIntent, $"{fileName} öffnen");
             }

@@ -23,7 +23,7 @@ namespace FWmobile.Droid.Effects
             }
 
             // The background is cleared only above API 15.
-            if (!BorderEffectExtensions.GetDisplayBorder(Element) && (int)Android.OS.Build.VERSION.SdkInt > 15)
+            if (!BorderEffectExtensions.GetDisplayBorder(Element) && Android.OS.Build.VERSION.SdkInt > Android.OS.BuildVersionCodes.IceCreamSandwichMr1)
             {
                 androidEditText.Background = null;
             }

@@ -5,6 +5,7 @@ using Android.Graphics;
 using AndroidX.Core.App;
 using Android.OS;
 using Android.Runtime;
+using FWmobile.API.Transfer.Alarm;
 using FWmobile.Push.PushTypes;
 
 namespace FWmobile.Droid.PushTypes
@@ -35,7 +36,7 @@ namespace FWmobile.Droid.PushTypes
             _channelId = isInfo ? "info" : "fwalarm";
             CanBypassDnD = false;
 
-            if ((int)Build.VERSION.SdkInt >= 26)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 var notificationManager = (NotificationManager)Application.Context.GetSystemService(Context.NotificationService);
                 NotificationChannel notificationChannel = notificationManager.GetNotificationChannel(alarmFwPushData.AlarmschleifeId.ToString());
@@ -92,14 +93,12 @@ namespace FWmobile.Droid.PushTypes
 
         private static PendingIntent CreateKommeNichtIntent(AlarmFWPushData alarmFwPushData, int pendingIntentId)
         {
-            // Feedback code 0 means not coming.
-            return CreateIntent(alarmFwPushData, pendingIntentId, 0);
+            return CreateIntent(alarmFwPushData, pendingIntentId, (int)FwAlarmFeedbackStatus.NotComing);
         }
 
         private static PendingIntent CreateKommeIntent(AlarmFWPushData alarmFwPushData, int pendingIntentId)
         {
-            // Feedback code 10 means coming.
-            return CreateIntent(alarmFwPushData, pendingIntentId, 10);
+            return CreateIntent(alarmFwPushData, pendingIntentId, (int)FwAlarmFeedbackStatus.Coming);
         }
 
         private static PendingIntent CreateIntent(AlarmFWPushData alarmFwPushData,

@@ -21,7 +21,7 @@ namespace FWmobile.Droid.PushTypes
 
             // Notification policy APIs exist only from API 23; without policy access granted, the
             // interruption filter is left as it is.
-            if ((int) Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 if (pushTypeFwNotificationBuilder.CanBypassDnD && notificationManager.IsNotificationPolicyAccessGranted)
                 {
@@ -63,7 +63,7 @@ namespace FWmobile.Droid.PushTypes
         {
             NotificationCompat.Builder builder = pushTypeFwNotificationBuilder.CreateBuilder();
 
-            if ((int) Build.VERSION.SdkInt >= 16)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.JellyBean)
             {
                 var bigTextStyle = new NotificationCompat.BigTextStyle();
                 bigTextStyle.BigText(notificationObject.Message);

@@ -13,7 +13,10 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
+        IceCreamSandwichMr1 = 15,
         JellyBean = 16,
+        Kitkat = 19,
+        M = 23,
         O = 26,
     }
 
