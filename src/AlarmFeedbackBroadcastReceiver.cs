@@ -31,7 +31,7 @@ namespace FWmobile.Droid
 
                 try
                 {
-                    await FwMobileApiUtil.FwMobileApiv2Instance.SendAlarmFeedback(Convert.ToInt32(alarmDataId), (FwAlarmFeedbackStatus)alarmFeedbackStatus);
+                    await FwMobileApiUtil.FwMobileApiv2Instance.SendAlarmFeedback(alarmDataId, (FwAlarmFeedbackStatus)alarmFeedbackStatus);
 
                     // Dismiss Notification
                     if (intentId != -1) {

@@ -91,7 +91,7 @@ namespace FWmobile.Droid
                 {
                     // The push is stored and not run here, because the App is not loaded yet; it
                     // runs once the app is active.
-                    FwSettings.PushToRunWhenActive = new PushTypeFactory((new AndroidPushTypeFactoryStrategy((FwMobileApiUtil.AuthenticationMobileApiV3Instance)))).CreatePushType(pushType, fwdata, null);
+                    FwSettings.PushToRunWhenActive = new PushTypeFactory(new AndroidPushTypeFactoryStrategy(FwMobileApiUtil.AuthenticationMobileApiV3Instance)).CreatePushType(pushType, fwdata, null);
                 }
             }
 

@@ -3,7 +3,6 @@ using Android.Util;
 using Firebase.Messaging;
 using FWmobile.Push;
 using Microsoft.AppCenter.Analytics;
-using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,12 +46,6 @@ namespace FWmobile.Droid
             if ((message.Data != null) && (message.Data.Any()))
             {
 
-                // Convert the incoming data to a native JObject
-                var parameters = new JObject();
-                foreach (var item in message.Data)
-                {
-                    parameters.Add(item.Key, item.Value);
-                }
                 // Parameter extract
                 int pushType = Int32.Parse(message.Data["pushType"]);
                 string fwdata = message.Data["fwdata"];

@@ -312,20 +312,18 @@ namespace FWmobile.Droid.CustomRenderers
             if (_map == null)
                 return;
 
-            var map = (CustomMap)Element;
-
             // Map and dictionary are cleared together so every entry in _markers is a marker on
             // the map.
             _map.Clear();
             _markers.Clear();
 
             // With no Items the map stays empty and ItemsReady is not raised.
-            if (map.Items == null)
+            if (FormsMap.Items == null)
                 return;
 
             var sourceHandler = new FileImageSourceHandler();
             // A copy, because items may be added while icons load.
-            foreach (var item in map.Items.ToList())
+            foreach (var item in FormsMap.Items.ToList())
             {
                 await AddPin(item, sourceHandler);
             }
@@ -450,11 +448,11 @@ namespace FWmobile.Droid.CustomRenderers
         /// </summary>
         private void MapClick(object sender, GoogleMap.MapClickEventArgs e)
         {
-            ((CustomMap)Element).PositionClicked(new Position(e.Point.Latitude, e.Point.Longitude));
+            FormsMap.PositionClicked(new Position(e.Point.Latitude, e.Point.Longitude));
         }
         private void MarkerClick(object sender, GoogleMap.MarkerClickEventArgs e)
         {
-            ((CustomMap)Element).PositionClicked(new Position(e.Marker.Position.Latitude, e.Marker.Position.Longitude));
+            FormsMap.PositionClicked(new Position(e.Marker.Position.Latitude, e.Marker.Position.Longitude));
         }
 
         /// <summary>

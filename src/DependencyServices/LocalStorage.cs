@@ -58,7 +58,6 @@ namespace FWmobile.Droid.DependencyServices
             using var file = GetFile(fileName);
 
             long readCounter = 0;
-            var startPosition = 0L;
             var bytesLeft = size;
 
             // Private mode overwrites any existing file with this name.
@@ -79,7 +78,6 @@ namespace FWmobile.Droid.DependencyServices
 
                     readCounter += bytesRead;
                     bytesLeft -= bytesRead;
-                    startPosition += bytesRead;
 
                     // Percent done; for example 524288 of 1048576 bytes reports 50. A size of 0
                     // skips the loop.

@@ -17,7 +17,7 @@ namespace FWmobile.Droid.DependencyServices
             var intent = new Intent();
             intent.SetType("image/*");
             intent.SetAction(Intent.ActionGetContent);
-            ((Activity)MainActivity.Instance).StartActivityForResult(Intent.CreateChooser(intent, "Auswählen"), MainActivity.PickImageId);
+            MainActivity.Instance.StartActivityForResult(Intent.CreateChooser(intent, "Auswählen"), MainActivity.PickImageId);
             // The completion source is replaced on every call, so only the latest request is
             // completed.
             MainActivity.Instance.PickImageTaskCompletionSource = new TaskCompletionSource<FileHelper?>();
